@@ -5,7 +5,7 @@ namespace Brimerel.MIP.UI.RecentSessionsModule.ViewModels
 {
     public class RecentSessionViewModel : ViewModelBase
     {
-        private bool _ispinned;
+        private bool _isPinned;
 
         /// <summary>
         /// The four icons cover the two flags: run or not run, signed or unsigned.
@@ -32,10 +32,10 @@ namespace Brimerel.MIP.UI.RecentSessionsModule.ViewModels
 
         public bool IsPinned
         {
-            get { return _ispinned; }
+            get { return _isPinned; }
             set
             {
-                _ispinned = value;
+                _isPinned = value;
                 // Only IsPinned raises change notification; the other properties are expected to
                 // be set once, when the row is created.
                 OnPropertyChanged(() => IsPinned);
