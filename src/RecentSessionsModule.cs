@@ -32,12 +32,12 @@ namespace Brimerel.MIP.UI.RecentSessionsModule
         [ImportingConstructor]
         public RecentSessionsModule(IEventAggregator eventAggregator,
                                  ILog log,
-                                 IFacadeFactory facade,
+                                 IFacadeFactory facadeFactory,
                                  ApplicationVersion applicationVersion,
                                  IAuthorization authorization)
             : base("RecentSessions", MODULE_ID, eventAggregator, log, applicationVersion, authorization)
         {
-            _facadeFactory = facade;
+            _facadeFactory = facadeFactory;
         }
 
         public override void Initialize()

@@ -97,14 +97,14 @@ namespace Brimerel.MIP.UI.RecentSessionsModule.ViewModels
         {
             // The parameter is the row to toggle, not the current selection; any other argument is
             // ignored.
-            var selectedSession = param as RecentSessionViewModel;
-            if (selectedSession == null)
+            var session = param as RecentSessionViewModel;
+            if (session == null)
                 return;
 
-            selectedSession.IsPinned = !selectedSession.IsPinned;
+            session.IsPinned = !session.IsPinned;
             // The new pin state is set locally first, then the same value is sent to the facade
             // for that file path.
-            _facade.UpdateIsPinned(selectedSession.FilePath, selectedSession.IsPinned);
+            _facade.UpdateIsPinned(session.FilePath, session.IsPinned);
         }
         private void RecentSessionsLoaded(object sender, GenericEvent<IEnumerable<RecentSessionPersistClass>> e)
         {
