@@ -49,11 +49,8 @@ namespace Brimerel.MIP.UI.RecentSessionsModule
                 var payload = new ModuleActionParameters { ModuleId = ModuleId, ViewId = ModuleId, Parameters = null, Description = Resources.RecentSessions.ModuleTitle };
                 EventAggregator.GetEvent<ActivateModule>().Publish(payload);
             });
-            Func<UserControl> getViewAction = GetView;
-            ModuleInfo.SetAction(getViewAction);
-
-            Func<Guid, bool> closeViewAction = CloseView;
-            ModuleInfo.SetCloseAction(closeViewAction);
+            ModuleInfo.SetAction(GetView);
+            ModuleInfo.SetCloseAction(CloseView);
 
             // The view and close actions are registered before the base initialization runs.
             base.Initialize();
@@ -84,8 +81,7 @@ namespace Brimerel.MIP.UI.RecentSessionsModule
             };
 
             var viewModel = new RecentSessionsViewModel(currentFacade, EventAggregator, closeAction);
-            var view = new RecentSessionsView(viewModel);
-            return view;
+            return new RecentSessionsView(viewModel);
         }
 
         private bool CloseView(Guid id)
